@@ -1,6 +1,7 @@
 // The host: plays Unity's part for the console. It registers the scenes, loads the Menu scene and runs frames of
 // 1/60 s, turning each typed command into a tap, a key, the player's thumb on the gas, a wait or a look.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -79,7 +80,7 @@ static void ShowObject(Transform transform, int depth)
 {
     if (transform.gameObject.activeInHierarchy)
     {
-        var states = transform.gameObject.GetComponents<Component>().Where(c => c.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object));
+        IEnumerable<Component> states = transform.gameObject.GetComponents<Component>().Where(c => c.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object));
         Console.WriteLine(new string(' ', 2 * depth) + transform.gameObject.name + string.Concat(states.Select(c => " [" + c + "]")));
         for (int i = 0; i < transform.childCount; i++)
         {

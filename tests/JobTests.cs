@@ -67,15 +67,16 @@ public class JobTests
         Frames(0);
     }
 
-    static string[] panels = { "MainPanel", "SettingsPanel", "SelectCarPanel", "SelectMapPanel", "LoadingPanel" };
+    static readonly string[] panels = { "MainPanel", "SettingsPanel", "SelectCarPanel", "SelectMapPanel", "LoadingPanel" };
 
     [Fact]
     public void OpenTheMenu()
     {
+        PlayerPrefs.DeleteAll();
         Time.timeScale = 0;
         AudioListener.volume = 0;
         Load(0);
-        Assert.Equal(new[] { "MainPanel" }, panels.Append("ExitPanel").Where(Shown));
+        Assert.Equal(new[] { "MainPanel" }, panels.Concat(new[] { "ExitPanel", "RatePanel" }).Where(Shown));
         Assert.True(PlayerPrefs.HasKey("Distance"));
         Assert.Equal(0, PlayerPrefs.GetInt("Distance", -1));
         Assert.Equal(1, Time.timeScale);

@@ -50,13 +50,13 @@ public class RateDialog : MonoBehaviour
         if (PlayerPrefs.GetInt("RateDialog", 0) == 1)
             RatePanel.SetActive(false);
 
-        else if ((PlayerPrefs.GetInt("RateNumber", 0) == 10) && (PlayerPrefs.GetInt("RateDialog", 0) != 1) && (PlayerPrefs.GetInt("RateDialog", 0) == 2))
+        else if ((PlayerPrefs.GetInt("RateNumber", 0) >= 10) && (PlayerPrefs.GetInt("RateDialog", 0) != 1) && (PlayerPrefs.GetInt("RateDialog", 0) == 2))
         {
             RatePanel.SetActive(true);
             PlayerPrefs.SetInt("RateNumber", 1);
             PlayerPrefs.SetInt("RateDialog", 0);
         }
-        else if ((PlayerPrefs.GetInt("RateNumber", 0) == 4) && (PlayerPrefs.GetInt("RateDialog", 0) != 1) && (PlayerPrefs.GetInt("RateDialog", 0) == 3))
+        else if ((PlayerPrefs.GetInt("RateNumber", 0) >= 4) && (PlayerPrefs.GetInt("RateDialog", 0) != 1) && (PlayerPrefs.GetInt("RateDialog", 0) == 3))
         {
             RatePanel.SetActive(true);
             PlayerPrefs.SetInt("RateNumber", 1);

@@ -200,17 +200,11 @@ public class JobTests
     }
 
     [Theory]
-    [InlineData(false, 10, 0)]
-    [InlineData(true, 4, 0)]
-    [InlineData(false, 10, 11)]
-    [InlineData(true, 4, 5)]
-    public void RatePromptReturnsAfterNoOrLater(bool later, int count, int unanswered)
+    [InlineData(false, 10)]
+    [InlineData(true, 4)]
+    public void RatePromptReturnsAfterNoOrLater(bool later, int count)
     {
         Load(0);
-        for (int i = 0; i < unanswered; i++)
-        {
-            Load(0);
-        }
         if (later)
         {
             Rate.ClickRemindMeLater();

@@ -300,13 +300,13 @@ public class GameManager : MonoBehaviour
             secondMap.secondMapPrefab.SetActive(false);
             // The car index comes from MenuManager.SelectCar and is used directly, so carPrefabs
             // must have an entry for every index the menu can store (0 to 3).
-            GameObject selectedCar = Instantiate(carPrefabs[PlayerPrefs.GetInt("Car", 0)], firstMap.spawnPoints[spawnPoint].transform.position, firstMap.spawnPoints[spawnPoint].transform.rotation) as GameObject;
+            Instantiate(carPrefabs[PlayerPrefs.GetInt("Car", 0)], firstMap.spawnPoints[spawnPoint].transform.position, firstMap.spawnPoints[spawnPoint].transform.rotation);
         }
         else
         {
             firstMap.firstMapPrefab.SetActive(false);
             secondMap.secondMapPrefab.SetActive(true);
-            GameObject selectedCar = Instantiate(carPrefabs[PlayerPrefs.GetInt("Car", 0)], secondMap.spawnPoints[spawnPoint].transform.position, secondMap.spawnPoints[spawnPoint].transform.rotation) as GameObject;
+            Instantiate(carPrefabs[PlayerPrefs.GetInt("Car", 0)], secondMap.spawnPoints[spawnPoint].transform.position, secondMap.spawnPoints[spawnPoint].transform.rotation);
         }
        
 
@@ -740,14 +740,13 @@ public class GameManager : MonoBehaviour
             vehicleDamage.Repair();
             Vector3 playerRotation = player.transform.localEulerAngles;
             Vector3 playerVector = player.transform.position;
-            Vector3 spawn = new Vector3(playerVector.x, playerVector.y, playerVector.z);
 
             // Only the yaw is kept, so a car lying on its side or roof is set upright facing the
             // same way.
             player.GetComponent<Rigidbody>().MoveRotation(Quaternion.Euler(0.0f, playerRotation.y, 0.0f));
             // The car is lifted 1.6 units above where it is now; it is not moved back to a spawn
             // point.
-            player.GetComponent<Rigidbody>().MovePosition(spawn + Vector3.up * 1.6f);
+            player.GetComponent<Rigidbody>().MovePosition(playerVector + Vector3.up * 1.6f);
             player.GetComponent<Rigidbody>().velocity = Vector3.zero;
             player.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
 
